@@ -108,6 +108,7 @@ public class ReflectionNode : MonoBehaviour
     {
         // Disable parallax correction for cylinder or sphere reflections
         enable_reflection_parallax = enable_reflection_parallax && m_Settings.m_ParallaxType == ReflectionSettings.eParallaxType.CUBOID;
+        ReflectionManager.mDynamicLinkMap[dynamic_object] = this;
 
         Renderer[] renderers = dynamic_object.GetComponentsInChildren<Renderer>();
         foreach (Renderer render in renderers)
