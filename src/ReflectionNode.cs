@@ -281,8 +281,8 @@ public class ReflectionNode : MonoBehaviour
     }
 
     /// <summary>
-    /// Only BOX_FILTER returns true, and it rebuilds mips only after SYTATIA generation. Render
-    /// treats any false result as a failure.
+    /// BOX_FILTER rebuilds mips only after SYTATIA generation, and NONE has nothing to generate:
+    /// both return true. Render treats any false result as a failure.
     /// </summary>
     public static bool GenerateMips(ReflectionSettings.eMipType algorithm, Cubemap target, Camera camera, ReflectionSettings.eGenerationType generation_type)
     {
@@ -295,7 +295,7 @@ public class ReflectionNode : MonoBehaviour
                 }
                 return true;
             case ReflectionSettings.eMipType.NONE:
-                break;
+                return true;
 
             default:
                 Debug.LogError("Invalid generation algorithm selected");
