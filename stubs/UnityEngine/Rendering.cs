@@ -217,13 +217,13 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
-        public float aspect = 1;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000;
+        public float fieldOfView;
+        public float aspect;
+        public float nearClipPlane;
+        public float farClipPlane;
         public CameraClearFlags clearFlags;
         public Color backgroundColor = new Color(0, 0, 0, 1);
-        public int cullingMask = -1;
+        public int cullingMask;
         public RenderingPath renderingPath;
         public RenderTexture targetTexture;
         public Matrix4x4 worldToCameraMatrix;
