@@ -444,9 +444,9 @@ public class ReflectionNode : MonoBehaviour
 
         if (m_UseCustomTarget || m_Settings == null)
         {
-            if (cubemap == null)
+            if (cubemap == null || m_Settings == null)
             {
-                Debug.LogError("Settings or custom target must be specified");
+                Debug.LogError("Settings and a target must be specified");
                 return false;
             }
         }

@@ -37,8 +37,11 @@ public class ReflectionTests : SceneTest
         Console.SetError(error);
         node.m_UseCustomTarget = true;
         Assert.False(node.Render());
+        node.m_CustomTarget = node.m_Target;
+        node.m_Settings = null;
+        Assert.False(node.Render());
         Console.SetError(standardError);
-        Assert.Contains("Settings or custom target must be specified", error.ToString());
+        Assert.Equal(2, error.ToString().Split("Settings and a target must be specified").Length - 1);
     }
 
     [Fact]
