@@ -29,8 +29,7 @@ public class SampleFlyCamera : MonoBehaviour
 
         // Thrust goes along local axes and requires a Rigidbody. At speed 1000 and 60 fps, holding
         // W gives about 16.7 per frame. Diagonal input has length 1.41, so it pushes harder.
-        Vector3 newPosition = (GetBaseInput() * m_MovementSpeed) * Time.deltaTime;
-        this.rigidbody.AddRelativeForce(newPosition);
+        this.rigidbody.AddRelativeForce(GetBaseInput() * m_MovementSpeed * Time.deltaTime);
     }
 
     private Vector3 GetBaseInput()

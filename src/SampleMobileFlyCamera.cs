@@ -41,8 +41,7 @@ public class SampleMobileFlyCamera : MonoBehaviour
 		// The rotation is relative to the rotation at Start.
 		transform.localRotation = mOriginalRotation * xQuaternion * yQuaternion;
 		
-		Vector3 newPosition = (GetBaseInput() * m_MovementSpeed) * Time.deltaTime;
-		this.rigidbody.AddRelativeForce(newPosition);
+		this.rigidbody.AddRelativeForce(GetBaseInput() * m_MovementSpeed * Time.deltaTime);
 	}
 	
 	private Vector3 GetBaseInput()
