@@ -417,16 +417,16 @@ public class ReflectionNode : MonoBehaviour
     {
         int resolution = target.width >> mip_level;
 
-        Texture2D binder = new Texture2D(resolution, resolution);
+        Texture2D face_texture = new Texture2D(resolution, resolution);
 
         // ReadPixels reads from RenderTexture.active, so that must be the face's texture.
         RenderTexture.active = camera.targetTexture;
-        binder.ReadPixels(new Rect(0, 0, resolution, resolution), 0, 0, false);
-        binder.Apply();
+        face_texture.ReadPixels(new Rect(0, 0, resolution, resolution), 0, 0, false);
+        face_texture.Apply();
         
-        target.SetPixels(binder.GetPixels(), face, mip_level);
+        target.SetPixels(face_texture.GetPixels(), face, mip_level);
         
-        Destroy(binder);
+        Destroy(face_texture);
 
         RenderTexture.ReleaseTemporary(camera.targetTexture);
         camera.targetTexture = null;
